@@ -320,7 +320,7 @@ public class GameController : MonoBehaviour
 
         if(Input.GetKey(KeyCode.KeypadPlus) && Camera.main.orthographicSize > minmap)
         {
-            Camera.main.orthographicSize -= 0f;
+            Camera.main.orthographicSize -= 0.01f;
         }
         if (Input.GetKey(KeyCode.KeypadMinus) && Camera.main.orthographicSize < maxmap)
         {
