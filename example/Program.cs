@@ -93,7 +93,7 @@ public static class Program
     }
 
     /// <summary>The HUD, the hero, the truck, the enemies, the popups and the panels, a line each.</summary>
-    public static string Screen()
+    static string Screen()
     {
         var text = new StringBuilder();
         var hud = UnityEngine.Object.FindObjectsOfType<UIController>().First();

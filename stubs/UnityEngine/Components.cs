@@ -13,13 +13,13 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public int sortingOrder { get; set; }
 
-        /// <summary>The sprite's 1x1 units times the scale, around the position.</summary>
+        /// <summary>The sprite's 1x1 units times the scale.</summary>
         public Bounds bounds
         {
             get
             {
                 Vector3 scale = transform.lossyScale;
-                return new Bounds(transform.position, new Vector3(Math.Abs(scale.x), Math.Abs(scale.y), 0));
+                return new Bounds(new Vector3(Math.Abs(scale.x), Math.Abs(scale.y), 0));
             }
         }
     }
