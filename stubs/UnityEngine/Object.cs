@@ -70,7 +70,7 @@ namespace UnityEngine
         {
             for (var type = source.GetType(); type != typeof(Object); type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!field.IsNotSerialized)
+                    if (!field.IsDefined(typeof(NonSerializedAttribute)))
                         field.SetValue(target, Remap(field.GetValue(source), map));
         }
 
