@@ -213,7 +213,7 @@ namespace UnityEngine
                 Report(routine.owner, e);
                 return;
             }
-            routine.due = Time.time + (routine.body.Current is WaitForSeconds wait ? wait.seconds : Time.frameLength * Time.timeScale);
+            routine.due = Time.time + (routine.body.Current is WaitForSeconds wait ? wait.seconds : Time.deltaTime);
             routines.Add(routine);
         }
 
