@@ -60,7 +60,7 @@ public class EnemyController : MonoBehaviour
                 wasbang = !wasbang;
                 GameController.GC.GiveLoot(transform.position);
                 GameController.GC.PlaySound("bang");
-                Destroy(Hp.canvas);
+                Hp.canvas.gameObject.SetActive(false);
             }
             trans.Translate(Vector3.right * GameObject.Find("Car").GetComponent<CarController>().GetCarSpeed()/250 *Time.deltaTime*-3);
             
@@ -96,7 +96,7 @@ public class EnemyController : MonoBehaviour
             if(HP > 0)
             trans.Translate(Vector3.right * Time.deltaTime * (speed + (-constPosition - GameObject.Find("Car").GetComponent<CarController>().GetCarSpeed() / 100)));
         }
-        else
+        else if (HP > 0)
         {
             damageTimer += Time.deltaTime;
             if (damageCd <= damageTimer)

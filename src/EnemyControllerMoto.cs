@@ -59,7 +59,7 @@ public class EnemyControllerMoto : MonoBehaviour
                 GetComponent<ImitationOfMooving>().enabled = false;
                 GameController.GC.PlaySound("bang");
                 wasbang = !wasbang;
-                Destroy(Hp.canvas);
+                Hp.canvas.gameObject.SetActive(false);
                 GameController.GC.GiveLoot(transform.position);
             }
             trans.Translate(Vector3.right * GameObject.Find("Car").GetComponent<CarController>().GetCarSpeed() / 250 * Time.deltaTime * -3);
@@ -92,7 +92,7 @@ public class EnemyControllerMoto : MonoBehaviour
             if(HP > 0)
             trans.Translate(Vector3.right * Time.deltaTime *2* (speed + (-constPosition - GameObject.Find("Car").GetComponent<CarController>().GetCarSpeed() / 100)));
         }
-        else
+        else if (HP > 0)
         {
             damageTimer += Time.deltaTime;
             if (damageCd <= damageTimer)

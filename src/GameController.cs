@@ -250,8 +250,12 @@ public class GameController : MonoBehaviour
             {
                 if (hit.collider.gameObject.tag == "Enemy")
                 {
-                    // A click that hits a non-enemy collider leaves Target unchanged from before.
                     Target = true;
+                }
+                else
+                {
+                    // A click that hits a non-enemy collider is a miss, as is one that hits nothing.
+                    Target = false;
                 }
             }
             else
@@ -274,6 +278,10 @@ public class GameController : MonoBehaviour
                     GunTimer = 0f;
                     Target = true;
                     Attack = true;
+                }
+                else if (hit.collider.gameObject.tag != "Enemy")
+                {
+                    Target = false;
                 }
             }
             else

@@ -51,7 +51,7 @@ public class ImitationOfMooving : MonoBehaviour
             // Destroyed entries are skipped.
             if (Objects[i])
             {
-                Objects[i].localPosition = new Vector2(Objects[i].localPosition.x,Object[i].y + value);
+                Objects[i].localPosition = new Vector3(Objects[i].localPosition.x,Object[i].y + value, Objects[i].localPosition.z);
             }
         }
     }

@@ -144,6 +144,22 @@ public class GameTests
         Assert.Equal(0, (100 - Hero.MainHp) % 0.75f, 0.001);
         Run("key D 0.4", "key W 0.1", "wait 1");
         Assert.True(Car.GetWheelHp(0) < 30);
+
+        // Destroyed at x = -5 beside a stopped truck: the wreck shoots no more and its HP bar goes.
+        Play(Motos, "start");
+        Car.SetFuil(-50);
+        Until(() => Car.GetFuilHp() < 30, 3);
+        var moto = Assert.Single(Enemies);
+        var bar = GameObject.Find("HpCanvas(Clone)");
+        Run("key Alpha2 0.1");
+        while (EnemyHp(moto) > 0)
+            Click(moto);
+        float tank = Car.GetFuilHp();
+        Run("wait 1");
+        Assert.Equal(tank, Car.GetFuilHp());
+        Assert.False(bar.activeSelf);
+        Run("wait 0.1");
+        Assert.False(bar);
     }
 
     [Fact]
@@ -187,6 +203,13 @@ public class GameTests
         Run("key D 0.3", "key W 0.1");
         Click(jeep);
         Assert.Equal(15, Hero.ammo[0]);
+        Assert.Equal(105, EnemyHp(jeep));
+        // A later click on a collider that is no enemy makes that held shot a miss.
+        var crate = new GameObject("Crate", typeof(BoxCollider));
+        crate.transform.position = new Vector3(0, 4, 0);
+        Click(crate);
+        Run("key S 0.1", "key A 0.1");
+        Assert.Equal(14, Hero.ammo[0]);
         Assert.Equal(105, EnemyHp(jeep));
     }
 
@@ -290,7 +313,7 @@ public class GameTests
         Assert.Equal(fuel - 1.1 / 60 + 7, Car.GetFuiLCount(), 0.01);
         var loot = Assert.Single(Popups("+7"));
         Assert.Equal("drop_fuel", loot.transform.Find("Frame/Image").GetComponent<Image>().sprite.name);
-        Assert.Null(bar.GetComponent<Canvas>());
+        Assert.False(bar.activeSelf);
         float x = jeep.transform.position.x;
         Run("wait 1");
         Assert.True(jeep);
