@@ -155,13 +155,24 @@ namespace UnityEngine
     {
         [NonSerialized] internal GameObject owner;
 
-        public GameObject gameObject { get { return owner; } }
-        public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } }
+        public GameObject gameObject { get { return Owner; } }
+        public Transform transform { get { return Owner.transform; } }
+        public string tag { get { return Owner.tag; } }
 
         public T GetComponent<T>() where T : Component
         {
-            return owner.GetComponent<T>();
+            return Owner.GetComponent<T>();
+        }
+
+        /// <summary>As the engine: a destroyed component no longer reaches its object.</summary>
+        GameObject Owner
+        {
+            get
+            {
+                if (destroyed)
+                    throw new InvalidOperationException("The " + GetType().Name + " has been destroyed but is still accessed.");
+                return owner;
+            }
         }
     }
 

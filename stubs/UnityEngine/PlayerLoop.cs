@@ -245,7 +245,7 @@ namespace UnityEngine
             if (obj is Component component)
             {
                 component.destroyed = true;
-                component.gameObject.components.Remove(component);
+                component.owner.components.Remove(component);
                 return;
             }
             var gameObject = (GameObject)obj;
