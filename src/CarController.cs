@@ -57,9 +57,9 @@ public class CarController : MonoBehaviour
         // per wheel.
         OneWheelSpeed = MaxSpeed / Wheels.Length;
     }
-    public float GetWheelHp(int wheelCount)
+    public float GetWheelHp(int wheelIndex)
     {
-        return WheelsHp[wheelCount];
+        return WheelsHp[wheelIndex];
     }
     public float GetCarSpeed()
     {
@@ -100,10 +100,10 @@ public class CarController : MonoBehaviour
     /// Positive dmg heals, negative damages; health is clamped to 0..30 and the popup shows the raw
     /// dmg.
     /// </summary>
-    public void AddHp(float dmg, int wheelCount)
+    public void AddHp(float dmg, int wheelIndex)
     {
-        WheelsHp[wheelCount] = Mathf.Clamp(WheelsHp[wheelCount]+dmg, 0, maxHpWheel);
-        GameController.GC.SpawnUI(Wheels[wheelCount].transform.position, dmg);
+        WheelsHp[wheelIndex] = Mathf.Clamp(WheelsHp[wheelIndex]+dmg, 0, maxHpWheel);
+        GameController.GC.SpawnUI(Wheels[wheelIndex].transform.position, dmg);
     }
     public void AddHp(string part, float dmg)
     {
@@ -119,7 +119,7 @@ public class CarController : MonoBehaviour
     {
         // Condition score out of 100: minus 20 per dead wheel and up to 20 each for engine and
         // tank loss. Example: one dead wheel, engine at half, full tank gives 100 - 20 - 10 = 70.
-        int a = (int)(100 - 20 * GameObject.Find("Car").GetComponent<CarController>().GetDamagedWheels() - 
+        int condition = (int)(100 - 20 * GameObject.Find("Car").GetComponent<CarController>().GetDamagedWheels() - 
             (1 - GameObject.Find("Car").GetComponent<CarController>().GetEngineHp() / 
             GameObject.Find("Car").GetComponent<CarController>().GetMaxEngineHp()) * 20-
             (1 - GameObject.Find("Car").GetComponent<CarController>().GetFuilHp() /
@@ -127,10 +127,10 @@ public class CarController : MonoBehaviour
 
         // Maps the score to a body sprite index: 70 / 25 - 1 = 1, 100 gives 3, anything under 50
         // gives 0.
-        int b = a == 0 ? 0 : a / 25 - 1;
-        if (b < 0) { b = 0; }
-        if (a == 0) { b = 0; }
-        GameObject.Find("CarSpr").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Car/truck_body_dam" + b);
+        int bodySprite = condition == 0 ? 0 : condition / 25 - 1;
+        if (bodySprite < 0) { bodySprite = 0; }
+        if (condition == 0) { bodySprite = 0; }
+        GameObject.Find("CarSpr").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Car/truck_body_dam" + bodySprite);
 
         if (FuilCount > 0)
         {
@@ -172,8 +172,8 @@ public class CarController : MonoBehaviour
 
         // Target speed falls by one wheel share per dead wheel and is zero without fuel; actual
         // speed eases toward it.
-        float speedCache = FuilCount <= 0 ? 0 : OneWheelSpeed * (Wheels.Length - GetDamagedWheels());
-        if (speedCache !=speed) speed = Mathf.Lerp(speed, speedCache, 2 * Time.deltaTime);
+        float targetSpeed = FuilCount <= 0 ? 0 : OneWheelSpeed * (Wheels.Length - GetDamagedWheels());
+        if (targetSpeed !=speed) speed = Mathf.Lerp(speed, targetSpeed, 2 * Time.deltaTime);
         for (int i = 0;i< Wheels.Length; i++)
         {
             // Dead wheels still spin, but at a tenth of the truck speed.
