@@ -20,7 +20,7 @@ public class CarGunController : MonoBehaviour
             gunTimer = 0;
             attack = true;
         }
-        GameObject gameObject = null;
+        GameObject target = null;
         // Enemies at or left of x = -50 are never picked.
         float x = -50;
         if (attack)
@@ -32,20 +32,20 @@ public class CarGunController : MonoBehaviour
                 if (item.transform.position.x > x)
                 {
                     x = item.transform.position.x;
-                    gameObject = item;
+                    target = item;
                 }
             }
             // Fires only when the chosen enemy has passed x = -10; otherwise this cooldown tick is
             // spent without a shot.
-            if (gameObject != null && x > -10 )
+            if (target != null && x > -10 )
             {
                 GetComponent<Animator>().Play("CarGun");
                 // An enemy without EnemyController must have EnemyControllerMoto, or the call
                 // fails.
-                if (gameObject.GetComponent<EnemyController>() == null)
-                    gameObject.GetComponent<EnemyControllerMoto>().AddHp(-gunDmg);
+                if (target.GetComponent<EnemyController>() == null)
+                    target.GetComponent<EnemyControllerMoto>().AddHp(-gunDmg);
                 else
-                    gameObject.GetComponent<EnemyController>().AddHp(-gunDmg);
+                    target.GetComponent<EnemyController>().AddHp(-gunDmg);
                 GameController.GC.PlaySound("enemy2");
             }
         }
