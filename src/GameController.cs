@@ -135,11 +135,11 @@ public class GameController : MonoBehaviour
     }
 
 
-    Vector3 CharacterPosition(Vector3 WorldCords)
+    Vector3 CharacterPosition(Vector3 ViewportCords)
     {
         // Scales viewport coordinates (0..1) to pixels. A point at viewport (0.5, 0.5) on
         // 1920x1080 gives (960, 540).
-        return new Vector3(WorldCords.x * Screen.width, WorldCords.y * Screen.height,0f);
+        return new Vector3(ViewportCords.x * Screen.width, ViewportCords.y * Screen.height,0f);
     }
 
     float CharacterMouseDifference(Vector3 character, Vector3 mouse)
@@ -186,11 +186,11 @@ public class GameController : MonoBehaviour
 
     public void RestartGame()
     {
-        var Balls = GameObject.FindGameObjectsWithTag("Enemy");
-        foreach (var b in Balls)
+        var Tagged = GameObject.FindGameObjectsWithTag("Enemy");
+        foreach (var b in Tagged)
             Destroy(b);
-        Balls = GameObject.FindGameObjectsWithTag("Respawn");
-        foreach (var b in Balls)
+        Tagged = GameObject.FindGameObjectsWithTag("Respawn");
+        foreach (var b in Tagged)
             Destroy(b);
         // These values match the hero's Start totals, since SetAmmo adds to zero-initialised
         // counts.
@@ -353,11 +353,11 @@ public class GameController : MonoBehaviour
         SwitchMap(isEnemyClose, ClosestDistance);
     }
 
-    private void SwitchMap(bool stat, float close)
+    private void SwitchMap(bool isEnemyClose, float close)
     {
         // Zooms out by 0.005 per frame while an enemy is close, up to maxmap. It never zooms back
         // in here.
-        if (stat && Camera.main.orthographicSize < maxmap)
+        if (isEnemyClose && Camera.main.orthographicSize < maxmap)
             Camera.main.orthographicSize += 0.005f;
     }
 
