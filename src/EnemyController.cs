@@ -154,10 +154,10 @@ public class EnemyController : MonoBehaviour
     /// </summary>
     public void SetDepth()
     {
-        foreach (var item in transform)
+        foreach (Transform item in transform)
         {
-            if(((Transform)item).GetComponent<SpriteRenderer>() != null)
-            ((Transform)item).GetComponent<SpriteRenderer>().sortingOrder = 300 +(int)(((Transform)item).GetComponent<SpriteRenderer>().sortingOrder + transform.localPosition.y * -1 * 100);
+            if(item.GetComponent<SpriteRenderer>() != null)
+            item.GetComponent<SpriteRenderer>().sortingOrder = 300 +(int)(item.GetComponent<SpriteRenderer>().sortingOrder + transform.localPosition.y * -1 * 100);
 
         }
         transform.Find("Gun").transform.Find("Fire").GetComponent<SpriteRenderer>().sortingOrder = 300 + (int)(transform.Find("Gun").transform.Find("Fire").GetComponent<SpriteRenderer>().sortingOrder + transform.localPosition.y * -1 * 100);

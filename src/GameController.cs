@@ -383,7 +383,7 @@ public class GameController : MonoBehaviour
 
     public void SpawnUI(Vector3 pos, float count)
     {
-        GameObject TempGO = GameObject.Instantiate(PrefabUI) as GameObject;
+        GameObject TempGO = GameObject.Instantiate(PrefabUI);
         TempGO.GetComponent<Canvas>().GetComponent<RectTransform>().WorldToCanvas(pos, TempGO.transform.Find("Frame").transform.Find("Text").GetComponent<RectTransform>());
         // Non-negative amounts show in green and negative ones in red.
         TempGO.GetComponent<SpawnedUIElement>().Recreate("" + (count),  count >= 0 ?  new Color(0.2144882f, 0.6603774f, 0.1401745f) : new Color(0.87f, 0, 0), null);
@@ -398,7 +398,7 @@ public class GameController : MonoBehaviour
         {
             case 0:
                 GameObject.Find("Car").GetComponent<CarController>().SetFuil(7f);
-                var GoFuel = GameObject.Instantiate(PrefabUI) as GameObject;
+                var GoFuel = GameObject.Instantiate(PrefabUI);
                 GoFuel.GetComponent<Canvas>().GetComponent<RectTransform>().WorldToCanvas(new Vector3(pos.x + 1, pos.y), GoFuel.transform.Find("Frame").transform.Find("Text").GetComponent<RectTransform>());
                 GoFuel.GetComponent<Canvas>().GetComponent<RectTransform>().WorldToCanvas(new Vector3(pos.x + 1, pos.y), GoFuel.transform.Find("Frame").transform.Find("Image").GetComponent<RectTransform>());
                 GoFuel.transform.Find("Frame").transform.Find("Image").GetComponent<Image>().enabled = true;
@@ -408,7 +408,7 @@ public class GameController : MonoBehaviour
                 // Picks one of the three weapon indices. The sprite "weapon_N" in Resources must
                 // exist for each N.
                 int typeWeapon = Random.Range(0, 3);
-                var GoWeapon = GameObject.Instantiate(PrefabUI) as GameObject;
+                var GoWeapon = GameObject.Instantiate(PrefabUI);
                 GoWeapon.GetComponent<Canvas>().GetComponent<RectTransform>().WorldToCanvas(new Vector3(pos.x + 1, pos.y), GoWeapon.transform.Find("Frame").transform.Find("Text").GetComponent<RectTransform>());
                 GoWeapon.GetComponent<Canvas>().GetComponent<RectTransform>().WorldToCanvas(new Vector3(pos.x + 1, pos.y), GoWeapon.transform.Find("Frame").transform.Find("Image").GetComponent<RectTransform>());
                 GoWeapon.transform.Find("Frame").transform.Find("Image").GetComponent<Image>().enabled = true;

@@ -32,10 +32,10 @@ public class UIController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        HP.text = System.Math.Round((double)GameObject.Find("Hero").GetComponent<HeroController>().MainHp).ToString();
+        HP.text = System.Math.Round(GameObject.Find("Hero").GetComponent<HeroController>().MainHp).ToString();
         // Fuel is rounded to one decimal place and shown with a litre suffix.
-        Fuil.text = System.Math.Round((double)GameObject.Find("Car").GetComponent<CarController>().GetFuiLCount(), 1).ToString() + " Л";
-        Damaged.text = System.Math.Round((double)DamagedCar()).ToString();
+        Fuil.text = System.Math.Round(GameObject.Find("Car").GetComponent<CarController>().GetFuiLCount(), 1).ToString() + " Л";
+        Damaged.text = System.Math.Round(DamagedCar()).ToString();
         Ammo1.text = GameObject.Find("Hero").GetComponent<HeroController>().ammo[0].ToString();
         Ammo2.text = GameObject.Find("Hero").GetComponent<HeroController>().ammo[1].ToString();
         Ammo3.text = GameObject.Find("Hero").GetComponent<HeroController>().ammo[2].ToString();
