@@ -6,7 +6,7 @@ using UnityEngine;
 public class ImitationOfMooving : MonoBehaviour
 {
     public Transform[] Objects;
-    private Vector2[] Object;
+    private Vector2[] BasePositions;
     private float value;
     public float dif = 0.02f;
     public float TimeDif = 0.1f;
@@ -18,12 +18,12 @@ public class ImitationOfMooving : MonoBehaviour
         minvalue = -dif;
         maxvalue = dif;
 
-        Object = new Vector2[Objects.Length];
+        BasePositions = new Vector2[Objects.Length];
         for (int i = 0; i < Objects.Length; i++)
         {
             // Base positions are cached once, so the offset never builds up across frames.
-            Object[i].y = Objects[i].localPosition.y;
-            Object[i].x = Objects[i].localPosition.x;
+            BasePositions[i].y = Objects[i].localPosition.y;
+            BasePositions[i].x = Objects[i].localPosition.x;
         }
     }
 
@@ -51,7 +51,7 @@ public class ImitationOfMooving : MonoBehaviour
             // Destroyed entries are skipped.
             if (Objects[i])
             {
-                Objects[i].localPosition = new Vector3(Objects[i].localPosition.x,Object[i].y + value, Objects[i].localPosition.z);
+                Objects[i].localPosition = new Vector3(Objects[i].localPosition.x,BasePositions[i].y + value, Objects[i].localPosition.z);
             }
         }
     }
