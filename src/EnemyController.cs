@@ -11,7 +11,7 @@ public class EnemyController : MonoBehaviour
     private Transform trans;
     const int constPosition = -5;
     private float maxHP;
-    private float cacheScale;
+    private float cachePositionY;
     private float damage;
 
     public Transform[] Wheels;
@@ -66,7 +66,7 @@ public class EnemyController : MonoBehaviour
             
         }
         Hp.HPImg.fillAmount = HP / maxHP;
-        cacheScale = trans.position.y;
+        cachePositionY = trans.position.y;
         // Debug keys H, K, U, J move every enemy at once.
         if (Input.GetKey(KeyCode.H))
         {

@@ -11,7 +11,7 @@ public class EnemyControllerMoto : MonoBehaviour
     private Transform trans;
     const int constPosition = -5;
     private float maxHP;
-    private float cacheScale;
+    private float cachePositionY;
     private float damage;
 
     public Transform[] Wheels;
@@ -66,7 +66,7 @@ public class EnemyControllerMoto : MonoBehaviour
         }
         
         Hp.HPImg.fillAmount = HP / maxHP;
-        cacheScale = trans.position.y;
+        cachePositionY = trans.position.y;
         if (Input.GetKey(KeyCode.H))
         {
             trans.Translate(Vector3.left * Time.deltaTime * speed);
