@@ -266,13 +266,13 @@ public class HeroController : MonoBehaviour
     {
         // Damage is returned negative, so it lowers HP when passed to an AddHp. Ak hits hardest at
         // 10.
-        switch ((int) Wpstate)
+        switch (Wpstate)
         {
-            case 0:
+            case WeaponState.Pistol:
                 return -5f;
-            case 1:
+            case WeaponState.Ak:
                 return -10f;
-            case 2:
+            case WeaponState.Gun:
                 return -6f;
             default:
                 return -5f;
